@@ -28,6 +28,8 @@ public class MySoundPlayer : MonoBehaviour
         sounds.Add(buy);
         sounds.Add(crash);
         sounds.Add(doors);
+        // The toggle is static and outlives a level load; the new sources take it here.
+        SoundOnOff(SoundPlayer.Enabled);
     }
 
     public void InitEngineSound()

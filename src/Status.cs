@@ -1,0 +1,11 @@
+public enum Status
+{
+	Start,
+	Options,
+	VehicleChoice,
+	LevelChoice,
+	Playing,
+	Loading,
+	MenuPause,
+	MenuWin
+}

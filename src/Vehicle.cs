@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Vehicle : MonoBehaviour
+{
+	public string Name;
+	public int Cost;
+}
