@@ -150,6 +150,7 @@ public static class Levels
 		Box(finish, new Vector3(30, 4, 2), true);
 		finish.AddComponent<Finish>().gc = gc;
 
+		// The Stop zone covers the way into the corner at NavPoint0 from the far side of the circle.
 		var stop = Thing("Stop", new Vector3(45, 0, -35));
 		stop.tag = "Stop";
 		Box(stop, new Vector3(40, 4, 40), true);
@@ -160,6 +161,7 @@ public static class Levels
 		kart.wheel = Thing("SteeringWheel", kart.transform.TransformPoint(new Vector3(0, 1, 0.5f)), kart.transform).transform;
 		kart.arrow = Thing("Arrow", kart.transform.TransformPoint(new Vector3(0, 3, 0)), kart.transform).AddComponent<SmoothLookAt>();
 
+		// The bots turn quicker and run slower than the kart, so that they make the turns at the nav points.
 		foreach (var bot in new[] { Car<CarAI>(Thing("Bot1", new Vector3(52, 0, -18)), "Bot"), Car<CarAI>(Thing("Bot2", new Vector3(68, 0, -18)), "Bot") })
 		{
 			bot.mobility = 10;
