@@ -21,6 +21,7 @@ public static class Program
 	{
 		Application.levelBuilder = Levels.Build;
 		Application.Launch(level);
+		// The first frame draws the level's first screen.
 		Application.Frame();
 	}
 
