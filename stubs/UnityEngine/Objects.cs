@@ -36,6 +36,12 @@ namespace UnityEngine
 			all.Add(this);
 		}
 
+		/// <summary>Each component of that type on the level's objects, taken now.</summary>
+		internal static List<T> Every<T>() where T : Component
+		{
+			return all.ToList().SelectMany(g => g.components.OfType<T>()).ToList();
+		}
+
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 

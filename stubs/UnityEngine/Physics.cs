@@ -116,7 +116,7 @@ namespace UnityEngine
 
 		static IEnumerable<T> Live<T>() where T : Component
 		{
-			return GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToList();
+			return GameObject.Every<T>().Where(c => c.gameObject.activeInHierarchy).ToList();
 		}
 
 		/// <summary>True when the segment crosses a non-trigger box on a layer in the mask.</summary>

@@ -92,8 +92,7 @@ namespace UnityEngine
 
 		static IEnumerable<MonoBehaviour> Scripts()
 		{
-			return GameObject.all.ToList().SelectMany(g => g.components.OfType<MonoBehaviour>().ToList())
-				.Where(c => c.enabled && c.gameObject.activeInHierarchy);
+			return GameObject.Every<MonoBehaviour>().Where(c => c.enabled && c.gameObject.activeInHierarchy);
 		}
 
 		static void Run(string message)
