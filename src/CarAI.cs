@@ -66,8 +66,8 @@ public class CarAI : CarEngine
 	}
 
 	/// <summary>
-	/// stayTimer only grows while speed is below about 1.41 (sqrMagnitude 2). Only ReturnToNP
-	/// resets it.
+	/// stayTimer grows while speed is below about 1.41 (sqrMagnitude 2) and is reset once the car
+	/// moves faster, so only one unbroken slow spell counts. ReturnToNP also resets it.
 	/// </summary>
 	void CarIsStaying()
 	{
@@ -75,6 +75,7 @@ public class CarAI : CarEngine
 		{
 			stayTimer += Time.deltaTime;
 		}
+		else stayTimer = 0;
 
 		if (stayTimer > stayTime)
 		{

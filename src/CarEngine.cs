@@ -283,7 +283,7 @@ public class CarEngine : MonoBehaviour
 			{
 				// Grounded: the graphic sits one radius above the contact point along the
 				// suspension axis.
-				wheel.WheelGraphic.localPosition = collider.transform.up * (collider.radius +
+				wheel.WheelGraphic.localPosition = Vector3.up * (collider.radius +
 				collider.transform.InverseTransformPoint(ch.point).y);
 
 				wheel.WheelVelo = rbody.GetPointVelocity(ch.point);
@@ -353,7 +353,8 @@ public class CarEngine : MonoBehaviour
 		// Handbrake branch: dragMultiplier.x is below its initial value.
 		if (initialDragMultiplierX > dragMultiplier.x)
 		{
-			finalDrag.x /= (relativeVelocity.magnitude / (topSpeed / (1 + 2 * handbrakeXDragFactor)));
+			// At rest the sideways drag is zero, and dividing it by the zero speed would give NaN.
+			if (relativeVelocity.magnitude > 0) finalDrag.x /= (relativeVelocity.magnitude / (topSpeed / (1 + 2 * handbrakeXDragFactor)));
 
 			finalDrag.z *= (1 + Mathf.Abs(Vector3.Dot(rbody.velocity.normalized, tform.forward)));
 

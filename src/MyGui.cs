@@ -614,18 +614,24 @@ public class MyGui : MonoBehaviour {
             passengersCount = passengers.Count();
         }
 
-        // chosenP in [0, count) selects index floor(chosenP); skipping the current index makes the
-        // next one take its slot, so a different passenger is picked when possible.
+        if (passengersCount == 0)
+        {
+            return;
+        }
+
+        // chosenP in [0, count) selects index floor(chosenP); skipping the current passenger (an
+        // index into Passengers) makes the next one take its slot, so a different passenger is
+        // picked when possible.
         float chosenP = Random.value * passengersCount;
         for (int i = 0; i < passengersCount; i++)
         {
-            if (i == Global.CurPassengerIndex)
+            if (passengersCount > 1 && Passengers.IndexOf(passengers.ElementAt(i)) == Global.CurPassengerIndex)
             {
                 continue;
             }
             if (chosenP < i + 1)
             {
-                Global.CurPassengerIndex = i;
+                Global.CurPassengerIndex = Passengers.IndexOf(passengers.ElementAt(i));
                 isChosen = true;
 
                 passengers.ElementAt(i).SetActive(true);
@@ -635,8 +641,7 @@ public class MyGui : MonoBehaviour {
             }
         }
 
-        // Retries with a new random value when the draw fell on the skipped last slot; with no
-        // passenger within 1000, or only the current one, this recursion does not end.
+        // Retries with a new random value when the draw fell on the skipped last slot.
         if (!isChosen)
         {
             ChooseNextPassenger();

@@ -155,6 +155,13 @@ public class BusGameTests
 		Game.Do("run 1");
 		Assert.True(Game.Facing(arrow.transform, arrow.target.position) > 0.999f);
 		Assert.NotNull(Game.Line("label 1 ("));
+
+		// With only the first passenger near, a new run still shows it.
+		Game.Start(0);
+		var gui = Game.Get<MyGui>("GUI");
+		foreach (var p in gui.Passengers.Skip(1)) p.transform.position += Vector3.forward * 5000;
+		Game.Do(StartRun);
+		Assert.Equal(gui.Passengers[0].transform, Game.Get<ArrowDirection>("Arrow").target);
 	}
 
 	[Fact]

@@ -119,12 +119,18 @@ public class RaceTests
 		Game.Start(1);
 		var bot = Game.Get<CarAI>("Bot1");
 		Game.RunUntil(() => bot.prevNP.name == "NavPoint0", 500);
-		bot.rigidbody.isKinematic = true;
-		bot.rigidbody.velocity = Vector3.zero;
+		void Hold() { bot.rigidbody.isKinematic = true; bot.rigidbody.velocity = Vector3.zero; }
+		// Two slow spells of 2 s with a drive between them are not one of 4 s.
+		Hold();
+		Game.Do("run 100");
+		bot.rigidbody.isKinematic = false;
+		bot.rigidbody.velocity = bot.transform.forward * 5;
+		Game.Do("run 10");
+		Hold();
 		var held = bot.transform.position;
-		Game.Do("run 50");
+		Game.Do("run 100");
 		Assert.True(held == bot.transform.position);
-		Game.Do("run 150");
+		Game.Do("run 60");
 		Assert.True(bot.transform.position == bot.prevNP.transform.position);
 		Assert.True(Game.Facing(bot.transform, bot.curNP.transform.position) > 0.999f);
 	}
@@ -177,5 +183,13 @@ public class RaceTests
 		kart.rigidbody.velocity /= 3;
 		Game.Do("run 1");
 		Assert.Equal(0f, (float)power.GetValue(kart));
+
+		// The handbrake held at rest leaves the body standing, with no NaN from the sideways drag.
+		Game.Start(1);
+		kart = Game.Get<CarPlayer>("Kart");
+		Game.Field(kart, "handbrake").SetValue(kart, true);
+		kart.rigidbody.velocity = Vector3.zero;
+		Game.Do("run 5");
+		Assert.False(float.IsNaN(kart.rigidbody.velocity.magnitude));
 	}
 }
