@@ -184,7 +184,7 @@ public class RaceTests
 		Game.Do("run 1");
 		Assert.Equal(0f, (float)power.GetValue(kart));
 
-		// The handbrake held at rest leaves the body standing, with no NaN from the sideways drag.
+		// The handbrake held at rest gives no NaN from the sideways drag.
 		Game.Start(1);
 		kart = Game.Get<CarPlayer>("Kart");
 		Game.Field(kart, "handbrake").SetValue(kart, true);
