@@ -625,13 +625,14 @@ public class MyGui : MonoBehaviour {
         float chosenP = Random.value * passengersCount;
         for (int i = 0; i < passengersCount; i++)
         {
-            if (passengersCount > 1 && Passengers.IndexOf(passengers.ElementAt(i)) == Global.CurPassengerIndex)
+            int index = Passengers.IndexOf(passengers.ElementAt(i));
+            if (passengersCount > 1 && index == Global.CurPassengerIndex)
             {
                 continue;
             }
             if (chosenP < i + 1)
             {
-                Global.CurPassengerIndex = Passengers.IndexOf(passengers.ElementAt(i));
+                Global.CurPassengerIndex = index;
                 isChosen = true;
 
                 passengers.ElementAt(i).SetActive(true);
