@@ -262,7 +262,6 @@ public class CarEngine : MonoBehaviour
 		tform.position += Vector3.up * 0.5f;
 		rbody.velocity = Vector3.zero;
 		rbody.angularVelocity = Vector3.zero;
-        rbody.angularVelocity = Vector3.zero;
 		resetTimer = 0;
         currentEnginePower = 0;
 	}
@@ -278,7 +277,7 @@ public class CarEngine : MonoBehaviour
 		{
 			wheelCount++;
             WheelCollider collider = wheel.Collider;
-            WheelHit ch; ch = new WheelHit();
+            WheelHit ch;
 			if (collider.GetGroundHit(out ch))
 			{
 				// Grounded: the graphic sits one radius above the contact point along the
@@ -617,7 +616,7 @@ public class CarEngine : MonoBehaviour
 		//Решаем квадратное уравнение param[0]v^2+param[1]v+c=0
 		var D = Mathf.Sqrt(param[1] * param[1] - 4 * param[0] * c);
 		var x1 = (D - param[1]) / (2 * param[0]);
-		return Mathf.RoundToInt((float)x1);
+		return Mathf.RoundToInt(x1);
 	}
 
 	/// <summary>
@@ -640,7 +639,7 @@ public class CarEngine : MonoBehaviour
 	bool HaveTheSameSign(float first, float second)
 	{
 		// Mathf.Sign(0) is 1, so zero matches any positive value.
-		return Mathf.Sign(first) == Mathf.Sign(second) ? true : false;
+		return Mathf.Sign(first) == Mathf.Sign(second);
 	}
 
 	/// <summary>
@@ -655,7 +654,7 @@ public class CarEngine : MonoBehaviour
 		}
 		else
 		{
-			var speedFactor = 1 - (float)speed / (topSpeed / 2);
+			var speedFactor = 1 - speed / (topSpeed / 2);
 			return minimumTurn + speedFactor * (maximumTurn - minimumTurn);
 		}
 	}
