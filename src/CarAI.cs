@@ -61,7 +61,6 @@ public class CarAI : CarEngine
 
 		CarIsStaying();
 
-		var velocity = tform.InverseTransformDirection(rbody.velocity);
 		base.Update();
 	}
 

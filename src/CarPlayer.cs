@@ -29,7 +29,6 @@ public GUIStyle style;
         boost = Input.GetAxis("Vertical");
         steer = Input.GetAxis("Horizontal");
 		
-		var x = Mathf.Abs(wheel.rotation.z) > 180 ? wheel.rotation.z - 360 * Mathf.Sign(wheel.rotation.z) : wheel.rotation.z;
 		var lea = wheel.localEulerAngles;
         // The steering wheel turns twice the road-wheel angle, for example 60 degrees at full lock
         // with maximumTurn 30.
@@ -40,8 +39,6 @@ public GUIStyle style;
 	
 	void OnGUI()
 	{
-		int width = Screen.width;
-        int height = Screen.height;
 	}
     
 	void OnTriggerEnter(Collider col)
