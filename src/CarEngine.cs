@@ -567,36 +567,36 @@ public class CarEngine : MonoBehaviour
 		//E=a*v^2+b*v+c
 		//По трем точкам находим коэффиценты
 
-		List<STEP> dictionary = new List<STEP>();
-		dictionary.Add(new STEP(2.236f, 5));
-		dictionary.Add(new STEP(3.162f, 10));
-		dictionary.Add(new STEP(4.472f, 20));
-		dictionary.Add(new STEP(5.916f, 35));
-		dictionary.Add(new STEP(7.071f, 50));
-		dictionary.Add(new STEP(10f, 100));
-		dictionary.Add(new STEP(12.247f, 150));
-		dictionary.Add(new STEP(14.142f, 200));
-		dictionary.Add(new STEP(18.708f, 350));
-		dictionary.Add(new STEP(22.36f, 500));
-		dictionary.Add(new STEP(27.386f, 750));
-		dictionary.Add(new STEP(31.622f, 1000));
-		dictionary.Add(new STEP(38.7f, 1500));
-		dictionary.Add(new STEP(44.72f, 2000));
-		dictionary.Add(new STEP(50f, 2500));
-		dictionary.Add(new STEP(59.16f, 3500));
-		dictionary.Add(new STEP(67.082f, 4500));
-		dictionary.Add(new STEP(77.46f, 6000));
-		dictionary.Add(new STEP(86.6f, 7500));
-		dictionary.Add(new STEP(94.86f, 9000));
-		dictionary.Add(new STEP(109.54f, 12000));
-		dictionary.Add(new STEP(122.47f, 15000));
+		List<STEP> steps = new List<STEP>();
+		steps.Add(new STEP(2.236f, 5));
+		steps.Add(new STEP(3.162f, 10));
+		steps.Add(new STEP(4.472f, 20));
+		steps.Add(new STEP(5.916f, 35));
+		steps.Add(new STEP(7.071f, 50));
+		steps.Add(new STEP(10f, 100));
+		steps.Add(new STEP(12.247f, 150));
+		steps.Add(new STEP(14.142f, 200));
+		steps.Add(new STEP(18.708f, 350));
+		steps.Add(new STEP(22.36f, 500));
+		steps.Add(new STEP(27.386f, 750));
+		steps.Add(new STEP(31.622f, 1000));
+		steps.Add(new STEP(38.7f, 1500));
+		steps.Add(new STEP(44.72f, 2000));
+		steps.Add(new STEP(50f, 2500));
+		steps.Add(new STEP(59.16f, 3500));
+		steps.Add(new STEP(67.082f, 4500));
+		steps.Add(new STEP(77.46f, 6000));
+		steps.Add(new STEP(86.6f, 7500));
+		steps.Add(new STEP(94.86f, 9000));
+		steps.Add(new STEP(109.54f, 12000));
+		steps.Add(new STEP(122.47f, 15000));
 
 		//Определяем ближайшие крайние точки
 		int i = 1;
 		// i stays within 1..Count-3 so both i-1 and i+1 are valid rows.
-		while (i < dictionary.Count - 2)
+		while (i < steps.Count - 2)
 		{
-			if (dictionary[i].Speed >= Speed)
+			if (steps[i].Speed >= Speed)
 			{
 				break;
 			}
@@ -605,12 +605,12 @@ public class CarEngine : MonoBehaviour
 
 		// x holds EnginePower and y holds Speed. For example, Speed 40 selects rows 1500, 2000 and
 		// 2500 and gives about 1600.
-		var param = GetParabolaMultipliers(dictionary[i - 1].EnginePower,
-							dictionary[i - 1].Speed,
-							dictionary[i].EnginePower,
-							dictionary[i].Speed,
-							dictionary[i + 1].EnginePower,
-							dictionary[i + 1].Speed);
+		var param = GetParabolaMultipliers(steps[i - 1].EnginePower,
+							steps[i - 1].Speed,
+							steps[i].EnginePower,
+							steps[i].Speed,
+							steps[i + 1].EnginePower,
+							steps[i + 1].Speed);
 
 		float c = param[2] - Speed;
 		//Решаем квадратное уравнение param[0]v^2+param[1]v+c=0

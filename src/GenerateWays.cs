@@ -38,11 +38,11 @@ public class GenerateWays : MonoBehaviour {
 	List<Vector3> GetPositions(Transform parent)
 	{
 		var trans = parent.GetComponentsInChildren<Transform>();
-		var temp = new List<Vector3>();
+		var positions = new List<Vector3>();
 		for (int i = 1; i < trans.Length; i++)
 		{
-			temp.Add(trans[i].position);
+			positions.Add(trans[i].position);
 		}
-		return temp;
+		return positions;
 	}
 }
