@@ -527,9 +527,9 @@ public class CarEngine : MonoBehaviour
 		{
 			if (steer != 0)
 			{
-				// turnRadius = 3 / cos(steer*30 degrees). For example, steer 1 gives about 3.46
-				// and steer 0.5 gives about 3.11.
-				float turnRadius = 3 / Mathf.Sin((90 - steer * 30) * Mathf.Deg2Rad);
+				// turnRadius = 3 / cos(steer*maximumTurn degrees). For example, with maximumTurn 30,
+				// steer 1 gives about 3.46 and steer 0.5 gives about 3.11.
+				float turnRadius = 3 / Mathf.Sin((90 - steer * maximumTurn) * Mathf.Deg2Rad);
 
 				// The yaw rate is v / turnRadius rad/s, limited to plus or minus (1 + mobility /
 				// 5).
